@@ -20,7 +20,7 @@ namespace CreateMPlayerLibrary.Tests
             {
                 try
                 {
-                    // Asked again while it runs: a request that comes before the window is ready is lost.
+                    // Asked once a second until it ends: its window shows only after the program has started.
                     for (int tries = 0; tries < 30 && !running.HasExited; tries++)
                     {
                         WindowManager.Close("Setup M-Player Library");
