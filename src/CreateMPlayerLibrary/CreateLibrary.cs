@@ -97,7 +97,7 @@ namespace CreateMPlayerLibrary
         public void GetLibraryLocation()
         {
             // check if the file exists
-            if (File.Exists(MusicLibrarySettings.GetXMLFile()))
+            if (File.Exists(MusicLibrarySettings.GetXMLFile()) && new FileInfo(MusicLibrarySettings.GetXMLFile()).Length > 0)
             {
                 #region Load File
                 try
@@ -136,8 +136,8 @@ namespace CreateMPlayerLibrary
             }
             else
             {
-                // With no library file, path and box are cleared, so Generate asks the user to
-                // browse first.
+                // With no library file, or the empty one that Stop leaves, path and box are cleared,
+                // so Generate asks the user to browse first.
                 MusicLibrarySettings.SetLibraryPath(null);
                 txtLocation.Text = null;
             }
@@ -162,8 +162,8 @@ namespace CreateMPlayerLibrary
         /// One step per tick. With no player, create one for the current file and start it. Once it
         /// reports Playing, read its tags, write a &lt;Track&gt;, dispose it and advance the index;
         /// the next tick then starts the next file. When the index equals allFiles.Length, close
-        /// &lt;MPlayer&gt; and stop the timer. While paused the tick does nothing, leaving any
-        /// player in place.
+        /// &lt;MPlayer&gt; and stop the timer. A file the player reports an error for is skipped
+        /// without a &lt;Track&gt;. While paused the tick does nothing, leaving any player in place.
         /// </summary>
         private void CreateMusicLibrary_Tick(object sender, EventArgs e)
         {
@@ -250,6 +250,13 @@ namespace CreateMPlayerLibrary
                                 libraryPlayer = null;
                                 MusicLibrarySettings.SetTrackNumber(MusicLibrarySettings.GetCurrentTrackNumber() + 1);
                             }
+                            else if (libraryPlayer.Error.errorCount > 0)
+                            {
+                                // The player cannot open this file, so it never plays: skip it.
+                                libraryPlayer.Dispose();
+                                libraryPlayer = null;
+                                MusicLibrarySettings.SetTrackNumber(MusicLibrarySettings.GetCurrentTrackNumber() + 1);
+                            }
                         }
                         else
                         {
@@ -291,7 +298,7 @@ namespace CreateMPlayerLibrary
 
         private void btnGenerateLibrary_Click(object sender, EventArgs e)
         {
-            if (txtLocation.Text.Length > 0)
+            if (txtLocation.Text.Length > 0 && Directory.Exists(txtLocation.Text))
             {
                 // show confirmation dialog
                 DialogResult cResult = MessageBox.Show("Do you really want to reset your library?", "Library Deletion", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -350,6 +357,7 @@ namespace CreateMPlayerLibrary
                 if (libraryPlayer != null)
                 {
                     libraryPlayer.close();
+                    libraryPlayer.Dispose();
                     libraryPlayer = null;
                 }
                 if (libraryWriter != null)
@@ -366,6 +374,8 @@ namespace CreateMPlayerLibrary
                 wmaFiles = null;
                 // Resetting the index makes the next run start at the first file.
                 MusicLibrarySettings.SetTrackNumber(0);
+                MusicLibrarySettings.SetPauseValue(false);
+                btnPause.Text = "Pause";
                 libraryMediaInfo = null;
                 lblStatus.Text = "Status: Stopped";
                 ctrlPLibary.Style = ProgressBarStyle.Blocks;

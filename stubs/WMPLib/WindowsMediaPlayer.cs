@@ -1,7 +1,8 @@
 // Stand-in for Windows Media Player's ActiveX control (AxWMPLib, WMPLib), which is a Windows host
 // component and cannot run here. It has only the members that CreateLibrary calls and plays no
 // sound: play() opens the file and reads its own tags with TagLibSharp (ID3 in .mp3, the ASF
-// attributes in .wma), after which playState is wmppsPlaying; a file it cannot open never plays.
+// attributes in .wma), after which playState is wmppsPlaying; a file it cannot open never plays
+// and is counted in its error list.
 using System;
 using System.Windows.Forms;
 using WMPLib;
@@ -30,6 +31,11 @@ namespace WMPLib
     {
         void play();
         void stop();
+    }
+
+    public interface IWMPError
+    {
+        int errorCount { get; }
     }
 
     /// <summary>
@@ -73,16 +79,19 @@ namespace WMPLib
 
 namespace AxWMPLib
 {
-    public class AxWindowsMediaPlayer : Control, IWMPSettings, IWMPControls
+    public class AxWindowsMediaPlayer : Control, IWMPSettings, IWMPControls, IWMPError
     {
         private WMPMedia media = null;
+        private int errors = 0;
 
         public IWMPSettings settings { get { return this; } }
         public IWMPControls Ctlcontrols { get { return this; } }
         public IWMPMedia currentMedia { get { return media; } }
+        public IWMPError Error { get { return this; } }
         public WMPPlayState playState { get; private set; }
 
         bool IWMPSettings.mute { get; set; }
+        int IWMPError.errorCount { get { return errors; } }
 
         public string URL
         {
@@ -105,6 +114,7 @@ namespace AxWMPLib
             {
                 // As the player does with a file it cannot open: it never starts playing.
                 playState = WMPPlayState.wmppsStopped;
+                errors++;
             }
         }
 

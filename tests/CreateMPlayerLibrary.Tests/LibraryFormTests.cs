@@ -197,7 +197,8 @@ namespace CreateMPlayerLibrary.Tests
             Assert.Equal(Music, (string)library.Element("MusicLibraryPath"));
             var tracks = library.Elements("Track").Select(t => string.Join("|", t.Elements().Select(e => e.Value))).ToList();
             // Every .mp3 first, from the folder and its subfolder, then the .wma. A tag of one
-            // character is "Unknown"; "đ" is dropped.
+            // character is "Unknown"; "đ" is dropped. broken.mp3, which the player cannot open,
+            // is left out.
             Assert.Equal(new[]
             {
                 "Alpha Artist|First Album|Opening Song|" + Path.Combine(Music, "one.mp3"),
@@ -207,13 +208,24 @@ namespace CreateMPlayerLibrary.Tests
         }
 
         [Fact]
-        public void GenerateNeedsALocationAndNoChangesNothing()
+        public void GenerateNeedsAnExistingLocationAndNoChangesNothing()
         {
             Reply("Library Location", "OK");
             Open();
             Click("btnGenerateLibrary");
             Assert.Equal(new[] { "Library Location" }, seen);
             Assert.False(File.Exists(LibraryFile));
+            form.Hide();
+
+            // The saved location's folder is gone.
+            string gone = "<MPlayer><MusicLibraryPath>" + Path.Combine(Music, "gone") + "</MusicLibraryPath></MPlayer>";
+            File.WriteAllText(LibraryFile, gone);
+            Open();
+            Reply("Library Deletion", "Yes");
+            Click("btnGenerateLibrary");
+            Assert.Equal(new[] { "Library Location", "Library Location" }, seen);
+            Assert.Equal(gone, File.ReadAllText(LibraryFile));
+            Assert.True(Get<Button>("btnGenerateLibrary").Enabled);
             form.Hide();
 
             RecallMusicFolder();
