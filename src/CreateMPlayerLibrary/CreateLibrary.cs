@@ -152,7 +152,7 @@ namespace CreateMPlayerLibrary
                 // check if the path is not null
                 if (browseLibrary.SelectedPath.Length > 0)
                 {
-                    txtLocation.Text = browseLibrary.SelectedPath.ToString();
+                    txtLocation.Text = browseLibrary.SelectedPath;
                     MusicLibrarySettings.SetLibraryPath(txtLocation.Text);
                 }
             }
@@ -171,7 +171,7 @@ namespace CreateMPlayerLibrary
             {
                 // Integer percent of files done: 3 of 8 gives 300 / 8 = 37. An empty folder shows
                 // 100.
-                int currentProgress = allFiles.Length > 0 ? Convert.ToInt32((MusicLibrarySettings.GetCurrentTrackNumber() * 100) / allFiles.Length) : 100;
+                int currentProgress = allFiles.Length > 0 ? (MusicLibrarySettings.GetCurrentTrackNumber() * 100) / allFiles.Length : 100;
                 ctrlPLibary.Value = currentProgress;
                 this.Text = "Setup M-Player Library (" + currentProgress + "% Completed)";
                 try
