@@ -41,7 +41,7 @@ namespace CreateMPlayerLibrary
             // Makes sure the folder exists, then empties the old library file. This happens before
             // the location check below, so the confirmation in btnGenerateLibrary_Click is the
             // only guard.
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\M-Player\\");
+            Directory.CreateDirectory(MusicLibrarySettings.GetApplicationDataLocation());
             File.WriteAllText(MusicLibrarySettings.GetXMLFile(), "");
             #region Load Music Files
             if (txtLocation.Text.Length > 0)

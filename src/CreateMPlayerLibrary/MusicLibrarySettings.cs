@@ -12,7 +12,7 @@ namespace CreateMPlayerLibrary
         /// <summary>
         /// The same folder that StartLibraryGeneration creates before writing here.
         /// </summary>
-        private static String sXMLFile = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\M-Player\\Library.xml";
+        private static String sXMLFile = strApplicationDataFolder + "Library.xml";
         private static String libraryPath = null;
         private static Boolean pauseValue = false;
         /// <summary>
